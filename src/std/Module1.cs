@@ -1,0 +1,390 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using std;
+
+internal partial class Module1
+{
+    internal static unsafe void InitIosBase(std.ios_base* c)
+    {
+        *(int*)((byte*)c + 36) = 0;
+        *(int*)((byte*)c + 12) = 0;
+        *(int*)((byte*)c + 16) = 513;
+        *(int*)((byte*)c + 20) = 6;
+        *(int*)((byte*)c + 24) = 0;
+        *(int*)((byte*)c + 28) = 0;
+        *(int*)((byte*)c + 32) = 0;
+        cpt(c, 0, false);
+        std.locale* local = (std.locale*)@new(4u);
+        std.locale* locale3;
+        if (local != null)
+        {
+            *(std.locale._Locimp**)local = InitLocale();
+            bgz((std.locale.facet*)GetGlobalLocale());
+            locale3 = local;
+        }
+        else
+        {
+            locale3 = null;
+        }
+        *(std.locale**)((byte*)c + 36) = locale3;
+    }
+
+    internal static unsafe void* DeleteTaskElement(CTaskElement* c, uint e)
+    {
+        cqm(c);
+        // Bit 0 of e decides whether the element's own memory is freed as well; with it clear only
+        // cqm runs and the block stays allocated.
+        if ((e & 1) != 0)
+        {
+            @delete((void*)c);
+        }
+        return (void*)c;
+    }
+
+    internal static unsafe void* ReleaseTaskVector(CTaskVector* c, uint e)
+    {
+        // The pointer array at offset 8 is freed only when it is nonzero, then cleared so a second
+        // release does nothing.
+        uint num = (uint)(*(int*)((byte*)c + 8));
+        if (num != 0)
+        {
+            @delete(num);
+        }
+        *(int*)((byte*)c + 8) = 0;
+        // Bit 0 of e frees the vector object itself, as for task elements.
+        if ((e & 1) != 0)
+        {
+            @delete((void*)c);
+        }
+        return (void*)c;
+    }
+
+    internal static unsafe void SetFileName(CTaskManager* c, string strNewFileName)
+    {
+        System.IntPtr hGlobalAnsi = Marshal.StringToHGlobalAnsi(strNewFileName);
+        sbyte* pointer = (sbyte*) hGlobalAnsi.ToPointer();
+        sbyte* ptr2 = pointer;
+        // Scans to the terminating zero byte to measure the ANSI copy; an empty name gives a
+        // length of zero and the loop never runs.
+        if (*pointer != 0)
+        {
+            do
+            {
+                ptr2 += 1;
+            }
+            while (*ptr2 != 0);
+        }
+        uint wsize = (uint)(int)(ptr2 - pointer);
+        // The copy is handed over by explicit length, so the terminator is not counted.
+        bnu((std.StringBuffer*)((byte*)c + 8), pointer, wsize);
+        System.IntPtr hglobal = new System.IntPtr((void*) pointer);
+        // The unmanaged ANSI buffer is released only after bnu has used it, so it must stay alive
+        // until that call returns.
+        Marshal.FreeHGlobal(hglobal);
+    }
+
+    internal static unsafe CTaskElement* GetTaskElement(CTaskManager* c, int nTaskPos)
+    {
+        return dyl(*(CTaskVector**)((byte*)c + 4), nTaskPos);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool MoveTask(CTaskManager* c, int nTaskPos, int newPos, [MarshalAs(UnmanagedType.U1)] bool bDone)
+    {
+        CTaskElement* telement;
+        // bDone picks the list: the vector pointer at offset 4 holds finished tasks and the one at
+        // offset 0 holds open tasks.
+        if (bDone)
+        {
+            telement = dyl(*(CTaskVector**)((byte*)c + 4), nTaskPos);
+            // An out-of-range or missing position leaves the list unchanged and reports false.
+            if (telement == null)
+            {
+                return false;
+            }
+            return dyi(*(CTaskVector**)((byte*)c + 4), newPos, telement);
+        }
+        telement = dyl(*(CTaskVector**)c, nTaskPos);
+        if (telement == null)
+        {
+            return false;
+        }
+        return dyi(*(CTaskVector**)c, newPos, telement);
+    }
+
+    internal static unsafe std.ht* GetStateSubobject(std.hq* c)
+    {
+        return (std.ht*)((byte*)c + 12);
+    }
+
+    internal static unsafe void InitStringStream(std.cs* c, std.ct* _Strbuf, [MarshalAs(UnmanagedType.U1)] bool _Isstd)
+    {
+        InitIosBase((std.ios_base*)c);
+        *(std.ct**)((byte*)c + 40) = _Strbuf;
+        *(int*)((byte*)c + 44) = 0;
+        *(sbyte*)((byte*)c + 48) = dls(c, 32);
+        // With no buffer attached, the stream state is set to bad at once.
+        if (*(std.ct**)((byte*)c + 40) == null)
+        {
+            int mode = *(int*)((byte*)c + 8) | 4 | 4;
+            cpt((std.ios_base*)c, mode, false);
+        }
+        if (_Isstd)
+        {
+            AddStd((std.ios_base*)c);
+        }
+        else
+        {
+            *(int*)((byte*)c + 4) = 0;
+        }
+    }
+
+    internal static unsafe int ComputeOpenMode(std.ht* c, int _Mode)
+    {
+        int num = 0;
+        // Each input mode bit becomes its own output flag: a clear bit 1 gives 4, a clear bit 2
+        // gives 2, bit 8 keeps 8, and bit 4 gives 0x10; for example, a mode of 3 returns 0.
+        if ((_Mode & 1) == 0)
+        {
+            num = 4;
+        }
+        if ((_Mode & 2) == 0)
+        {
+            num |= 2;
+        }
+        if ((_Mode & 8) != 0)
+        {
+            num |= 8;
+        }
+        if ((_Mode & 4) != 0)
+        {
+            num |= 0x10;
+        }
+        return num;
+    }
+
+    internal static unsafe void ResetCollateFacet()
+    {
+        CollateFacet = null;
+    }
+
+    internal static unsafe void ResetCtypeFacet()
+    {
+        CtypeFacet = null;
+    }
+
+    internal static unsafe void ResetMessagesFacet()
+    {
+        MessagesFacet = null;
+    }
+
+    internal static unsafe void ResetTimeFacet()
+    {
+        TimeFacet = null;
+    }
+
+    internal static unsafe void ResetMonetaryFacet()
+    {
+        MonetaryFacet = null;
+    }
+
+    internal static unsafe void ResetNumpunctFacet()
+    {
+        NumpunctFacet = null;
+    }
+
+    /// <summary>
+    /// Starts with capacity 20 and count 0; 80 bytes is 20 slots of 4 bytes each.
+    /// </summary>
+    internal static unsafe CTaskVector* InitTaskVector(CTaskVector* c)
+    {
+        *(int*)c = 20;
+        *(int*)((byte*)c + 4) = 0;
+        *(int*)((byte*)c + 8) = (int)cag(80u);
+        return c;
+    }
+
+    internal static unsafe void FreeTaskVector(CTaskVector* c)
+    {
+        uint num = (uint)(*(int*)((byte*)c + 8));
+        if (num != 0)
+        {
+            @delete(num);
+        }
+        *(int*)((byte*)c + 8) = 0;
+    }
+
+    internal static unsafe int GetTaskCount(CTaskVector* c)
+    {
+        return *(int*)((byte*)c + 4);
+    }
+
+    internal static unsafe void GrowTaskVector(CTaskVector* c)
+    {
+        int maxTasks = *(int*)c;
+        // Grows only when the count has reached capacity, doubling it, e.g. 20 slots become 40, or
+        // 160 bytes.
+        if (*(int*)((byte*)c + 4) == maxTasks)
+        {
+            uint num = (uint)(maxTasks << 1);
+            // Byte sizes of 2^30 slots or more would overflow, so the request is clamped to
+            // uint.MaxValue.
+            uint num2 = (num <= 0x3fffffff) ? (num << 2) : uint.MaxValue;
+            CTaskElement** pointer = (CTaskElement**)cag(num2);
+            // The destination size is the doubled capacity times 4, i.e. capacity shifted left by
+            // 3; only count times 4 bytes are copied.
+            switch (memmove_s((void*)pointer, (uint)(*(int*)c << 3), *(void**)((byte*)c + 8), (uint)(*(int*)((byte*)c + 4) << 2)))
+            {
+                // memmove_s error codes end the process instead of leaving the vector half grown.
+                case 0x22:
+                case 0x16:
+                    exit(-1);
+                    break;
+
+                default:
+                    // The old array is freed only after a successful copy, and capacity is doubled
+                    // only after the new pointer is stored.
+                    @delete(*(int*)((byte*)c + 8));
+                    *(CTaskElement***)((byte*)c + 8) = pointer;
+                    *(int*)c = *(int*)c << 1;
+                    break;
+            }
+        }
+    }
+
+    internal static unsafe void ReleaseCollateFacet()
+    {
+        CollateFacet = null;
+    }
+
+    internal static unsafe void ReleaseCtypeFacet()
+    {
+        CtypeFacet = null;
+    }
+
+    internal static unsafe void ShutdownCollateFacet()
+    {
+        CollateFacet = null;
+    }
+
+    internal static unsafe void ShutdownCtypeFacet()
+    {
+        CtypeFacet = null;
+    }
+
+    internal static unsafe void LoadTasksIntoViews(CUiManager* c, string strBackFileName, ListView listViewTodo, ListView listViewDone)
+    {
+        dkl((CTaskManager*)c, strBackFileName);
+        listViewTodo.Items.Clear();
+        listViewDone.Items.Clear();
+        esa(c, listViewTodo, listViewDone);
+    }
+
+    internal static unsafe void MoveSelectedItem(CUiManager* c, ListView listView, [MarshalAs(UnmanagedType.U1)] bool bTodo, [MarshalAs(UnmanagedType.U1)] bool bUp)
+    {
+        int num5;
+        ListViewItem item;
+        ListViewItem item2;
+        bool flag;
+        int count = listView.Items.Count;
+        int num3 = count - 1;
+        // Searches backward, so with several items selected the lowest one in the list is the one
+        // moved.
+        while (num3 >= 0 && !listView.SelectedIndices.Contains(num3))
+        {
+            num3 -= 1;
+        }
+        if (num3 < 0)
+        {
+            return;
+        }
+        if (bUp)
+        {
+            if (num3 != 0)
+            {
+                ListViewItem item3;
+                ListViewItem item4;
+                flag = !bTodo;
+                int nPos = num3 - 1;
+                // The ListView is changed only after the task list agrees to the move, which keeps
+                // the two in the same order.
+                if (dkx((CTaskManager*)c, num3, nPos, flag))
+                {
+                    // Both items are cloned before either slot is overwritten, since a
+                    // ListViewItem cannot sit in two places in a list.
+                    item4 = (ListViewItem) listView.Items[num3].Clone();
+                    item3 = (ListViewItem) listView.Items[nPos].Clone();
+                    listView.Items[num3] = item3;
+                    listView.Items[nPos] = item4;
+                    listView.Items[nPos].Selected = true;
+                }
+            }
+        }
+        else if (num3 != (count - 1))
+        {
+            flag = !bTodo;
+            num5 = num3 + 1;
+            if (dkx((CTaskManager*)c, num3, num5, flag))
+            {
+                item2 = (ListViewItem) listView.Items[num3].Clone();
+                item = (ListViewItem) listView.Items[num5].Clone();
+                listView.Items[num3] = item;
+                listView.Items[num5] = item2;
+                listView.Items[num5].Selected = true;
+            }
+        }
+        // Runs even when nothing moved.
+        dkn((CTaskManager*)c);
+    }
+
+    internal static unsafe void SaveTasks(CUiManager* c, string strFileName)
+    {
+        dkn((CTaskManager*)c, strFileName);
+    }
+
+    internal static unsafe void DisposeCollateFacet()
+    {
+        CollateFacet = null;
+    }
+
+    internal static unsafe void DisposeCtypeFacet()
+    {
+        CtypeFacet = null;
+    }
+}
+
+namespace std
+{
+    [StructLayout(LayoutKind.Sequential, Size=0x1c)]
+    internal struct StringBuffer
+    {
+        public static unsafe void CopyFrom(StringBuffer* c, StringBuffer* e)
+        {
+            *(int*)((byte*)c + 0x18) = 15;
+            *(int*)((byte*)c + 20) = 0;
+            *(sbyte*)((byte*)c + 4) = 0;
+            Module1.bnu(c, e, 0u, uint.MaxValue);
+        }
+
+        public static unsafe void ReleaseBuffer(StringBuffer* c)
+        {
+            // A capacity of 16 or more means the text lives on the heap; below that it is stored
+            // inline and nothing is freed.
+            if (*(uint*)((byte*)c + 0x18) >= 0x10)
+            {
+                Module1.@delete(*(int*)((byte*)c + 4));
+            }
+            *(int*)((byte*)c + 0x18) = 15;
+            *(int*)((byte*)c + 20) = 0;
+            *(sbyte*)((byte*)c + 4) = 0;
+        }
+    }
+
+    internal struct NoOpValue
+    {
+        public static unsafe void CopyFrom(NoOpValue* c, NoOpValue* e)
+        {
+        }
+    }
+}
