@@ -276,6 +276,11 @@ namespace TodoTalberel
 			return checkBox_Alert.Checked;
 		}
 
+		public DateTime GetTaskTime()
+		{
+			return dateTimePicker_TaskForm.Value;
+		}
+
 		public int GetTaskImportanceLevel()
 		{
 			// No selection maps to 3, a level past High, Medium and Low (indexes 0 to 2).

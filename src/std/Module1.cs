@@ -46,12 +46,12 @@ internal partial class Module1
     {
         // The pointer array at offset 8 is freed only when it is nonzero, then cleared so a second
         // release does nothing.
-        uint num = (uint)(*(int*)((byte*)c + 8));
-        if (num != 0)
+        void* num = *(void**)((byte*)c + 8);
+        if (num != null)
         {
             @delete(num);
         }
-        *(int*)((byte*)c + 8) = 0;
+        *(void**)((byte*)c + 8) = null;
         // Bit 0 of e frees the vector object itself, as for task elements.
         if ((e & 1) != 0)
         {
@@ -77,7 +77,7 @@ internal partial class Module1
         }
         uint wsize = (uint)(int)(ptr2 - pointer);
         // The copy is handed over by explicit length, so the terminator is not counted.
-        bnu((std.StringBuffer*)((byte*)c + 8), pointer, wsize);
+        bnu((std.StringBuffer*)((byte*)c + 16), pointer, wsize);
         System.IntPtr hglobal = new System.IntPtr((void*) pointer);
         // The unmanaged ANSI buffer is released only after bnu has used it, so it must stay alive
         // until that call returns.
@@ -86,24 +86,24 @@ internal partial class Module1
 
     internal static unsafe CTaskElement* GetTaskElement(CTaskManager* c, int nTaskPos)
     {
-        return dyl(*(CTaskVector**)((byte*)c + 4), nTaskPos);
+        return dyl(*(CTaskVector**)((byte*)c + 8), nTaskPos);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool MoveTask(CTaskManager* c, int nTaskPos, int newPos, [MarshalAs(UnmanagedType.U1)] bool bDone)
     {
         CTaskElement* telement;
-        // bDone picks the list: the vector pointer at offset 4 holds finished tasks and the one at
+        // bDone picks the list: the vector pointer at offset 8 holds finished tasks and the one at
         // offset 0 holds open tasks.
         if (bDone)
         {
-            telement = dyl(*(CTaskVector**)((byte*)c + 4), nTaskPos);
+            telement = dyl(*(CTaskVector**)((byte*)c + 8), nTaskPos);
             // An out-of-range or missing position leaves the list unchanged and reports false.
             if (telement == null)
             {
                 return false;
             }
-            return dyi(*(CTaskVector**)((byte*)c + 4), newPos, telement);
+            return dyi(*(CTaskVector**)((byte*)c + 8), newPos, telement);
         }
         telement = dyl(*(CTaskVector**)c, nTaskPos);
         if (telement == null)
@@ -195,24 +195,24 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Starts with capacity 20 and count 0; 80 bytes is 20 slots of 4 bytes each.
+    /// Starts with capacity 20 and count 0; 160 bytes is 20 slots of 8 bytes each.
     /// </summary>
     internal static unsafe CTaskVector* InitTaskVector(CTaskVector* c)
     {
         *(int*)c = 20;
         *(int*)((byte*)c + 4) = 0;
-        *(int*)((byte*)c + 8) = (int)cag(80u);
+        *(void**)((byte*)c + 8) = cag(160u);
         return c;
     }
 
     internal static unsafe void FreeTaskVector(CTaskVector* c)
     {
-        uint num = (uint)(*(int*)((byte*)c + 8));
-        if (num != 0)
+        void* num = *(void**)((byte*)c + 8);
+        if (num != null)
         {
             @delete(num);
         }
-        *(int*)((byte*)c + 8) = 0;
+        *(void**)((byte*)c + 8) = null;
     }
 
     internal static unsafe int GetTaskCount(CTaskVector* c)
@@ -224,17 +224,17 @@ internal partial class Module1
     {
         int maxTasks = *(int*)c;
         // Grows only when the count has reached capacity, doubling it, e.g. 20 slots become 40, or
-        // 160 bytes.
+        // 320 bytes.
         if (*(int*)((byte*)c + 4) == maxTasks)
         {
             uint num = (uint)(maxTasks << 1);
-            // Byte sizes of 2^30 slots or more would overflow, so the request is clamped to
+            // Byte sizes of 2^29 slots or more would overflow, so the request is clamped to
             // uint.MaxValue.
-            uint num2 = (num <= 0x3fffffff) ? (num << 2) : uint.MaxValue;
+            uint num2 = (num <= 0x1fffffff) ? (num << 3) : uint.MaxValue;
             CTaskElement** pointer = (CTaskElement**)cag(num2);
-            // The destination size is the doubled capacity times 4, i.e. capacity shifted left by
-            // 3; only count times 4 bytes are copied.
-            switch (memmove_s((void*)pointer, (uint)(*(int*)c << 3), *(void**)((byte*)c + 8), (uint)(*(int*)((byte*)c + 4) << 2)))
+            // The destination size is the doubled capacity times 8, i.e. capacity shifted left by
+            // 4; only count times 8 bytes are copied.
+            switch (memmove_s((void*)pointer, (uint)(*(int*)c << 4), *(void**)((byte*)c + 8), (uint)(*(int*)((byte*)c + 4) << 3)))
             {
                 // memmove_s error codes end the process instead of leaving the vector half grown.
                 case 0x22:
@@ -245,7 +245,7 @@ internal partial class Module1
                 default:
                     // The old array is freed only after a successful copy, and capacity is doubled
                     // only after the new pointer is stored.
-                    @delete(*(int*)((byte*)c + 8));
+                    @delete(*(void**)((byte*)c + 8));
                     *(CTaskElement***)((byte*)c + 8) = pointer;
                     *(int*)c = *(int*)c << 1;
                     break;
@@ -309,7 +309,7 @@ internal partial class Module1
                 int nPos = num3 - 1;
                 // The ListView is changed only after the task list agrees to the move, which keeps
                 // the two in the same order.
-                if (dkx((CTaskManager*)c, num3, nPos, flag))
+                if (MoveTask((CTaskManager*)c, num3, nPos, flag))
                 {
                     // Both items are cloned before either slot is overwritten, since a
                     // ListViewItem cannot sit in two places in a list.
@@ -325,7 +325,7 @@ internal partial class Module1
         {
             flag = !bTodo;
             num5 = num3 + 1;
-            if (dkx((CTaskManager*)c, num3, num5, flag))
+            if (MoveTask((CTaskManager*)c, num3, num5, flag))
             {
                 item2 = (ListViewItem) listView.Items[num3].Clone();
                 item = (ListViewItem) listView.Items[num5].Clone();
@@ -373,7 +373,7 @@ namespace std
             // inline and nothing is freed.
             if (*(uint*)((byte*)c + 0x18) >= 0x10)
             {
-                Module1.@delete(*(int*)((byte*)c + 4));
+                Module1.@delete(*(void**)((byte*)c + 4));
             }
             *(int*)((byte*)c + 0x18) = 15;
             *(int*)((byte*)c + 20) = 0;
