@@ -24,6 +24,16 @@ public unsafe class TaskTests : IDisposable
         return c;
     }
 
+    private CUiManager* StartWith(params string[] titles)
+    {
+        CUiManager* c = Start(m_listViewTodo, m_listViewDone);
+        foreach (string strTitle in titles)
+        {
+            Module1.AddTask(c, Form(strTitle), m_listViewTodo);
+        }
+        return c;
+    }
+
     private static TaskForm Form(string strTitle, bool bAlert = false, DateTime time = default(DateTime))
     {
         TaskForm form = new TaskForm();
@@ -78,23 +88,15 @@ public unsafe class TaskTests : IDisposable
     [Fact]
     public void TheListOutgrowsItsFirstArray()
     {
-        CUiManager* c = Start(m_listViewTodo, m_listViewDone);
         string[] titles = Enumerable.Range(0, 45).Select(n => "Task " + n).ToArray();
-        foreach (string strTitle in titles)
-        {
-            Module1.AddTask(c, Form(strTitle), m_listViewTodo);
-        }
+        StartWith(titles);
         Assert.Equal(titles, Reload()[0]);
     }
 
     [Fact]
     public void EditDeleteAndDoneChangeTheListsAndAreSaved()
     {
-        CUiManager* c = Start(m_listViewTodo, m_listViewDone);
-        foreach (string strTitle in new[] { "A", "B", "C", "D" })
-        {
-            Module1.AddTask(c, Form(strTitle), m_listViewTodo);
-        }
+        CUiManager* c = StartWith("A", "B", "C", "D");
         Select(m_listViewTodo, 1);
         Module1.FinishTask(c, m_listViewTodo, m_listViewDone);
         Select(m_listViewTodo, 0);
@@ -113,11 +115,7 @@ public unsafe class TaskTests : IDisposable
     [Fact]
     public void MoveSelectedItemMovesInEachListAndSavesTheOrder()
     {
-        CUiManager* c = Start(m_listViewTodo, m_listViewDone);
-        foreach (string strTitle in new[] { "A", "B", "C", "D", "E" })
-        {
-            Module1.AddTask(c, Form(strTitle), m_listViewTodo);
-        }
+        CUiManager* c = StartWith("A", "B", "C", "D", "E");
         Select(m_listViewTodo, 4);
         Module1.FinishTask(c, m_listViewTodo, m_listViewDone);
         Select(m_listViewTodo, 3);
