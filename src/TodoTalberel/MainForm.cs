@@ -360,7 +360,7 @@ namespace TodoTalberel
 			int nPos = listView.SelectedIndices[0];
 			this.listView_Todo.Items.Clear();
 			this.listView_Done.Items.Clear();
-			Module1.esa(m_pUiManager, this.listView_Todo, this.listView_Done);
+			Module1.FillTaskViews(m_pUiManager, this.listView_Todo, this.listView_Done);
 			listView.Items[nPos].Selected = true;
 		}
 
@@ -389,7 +389,7 @@ namespace TodoTalberel
 					break;
 				case DialogResult.No:
 					Module1.LoadTasksIntoViews(m_pUiManager, form.m_strLoadBackUpName, this.listView_Todo, this.listView_Done);
-					Module1.dkn((CTaskManager*)m_pUiManager);
+					Module1.SaveTaskFile((CTaskManager*)m_pUiManager);
 					break;
 				case DialogResult.Ignore:
 					m_strSoundFileName = "alarm.wav";

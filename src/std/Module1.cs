@@ -32,9 +32,9 @@ internal partial class Module1
 
     internal static unsafe void* DeleteTaskElement(CTaskElement* c, uint e)
     {
-        cqm(c);
+        DestroyTaskElement(c);
         // Bit 0 of e decides whether the element's own memory is freed as well; with it clear only
-        // cqm runs and the block stays allocated.
+        // DestroyTaskElement runs and the block stays allocated.
         if ((e & 1) != 0)
         {
             @delete((void*)c);
@@ -86,7 +86,7 @@ internal partial class Module1
 
     internal static unsafe CTaskElement* GetTaskElement(CTaskManager* c, int nTaskPos)
     {
-        return dyl(*(CTaskVector**)((byte*)c + 8), nTaskPos);
+        return GetTask(*(CTaskVector**)((byte*)c + 8), nTaskPos);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -97,20 +97,20 @@ internal partial class Module1
         // offset 0 holds open tasks.
         if (bDone)
         {
-            telement = dyl(*(CTaskVector**)((byte*)c + 8), nTaskPos);
+            telement = GetTask(*(CTaskVector**)((byte*)c + 8), nTaskPos);
             // An out-of-range or missing position leaves the list unchanged and reports false.
             if (telement == null)
             {
                 return false;
             }
-            return dyi(*(CTaskVector**)((byte*)c + 8), newPos, telement);
+            return MoveTaskTo(*(CTaskVector**)((byte*)c + 8), newPos, telement);
         }
-        telement = dyl(*(CTaskVector**)c, nTaskPos);
+        telement = GetTask(*(CTaskVector**)c, nTaskPos);
         if (telement == null)
         {
             return false;
         }
-        return dyi(*(CTaskVector**)c, newPos, telement);
+        return MoveTaskTo(*(CTaskVector**)c, newPos, telement);
     }
 
     internal static unsafe std.ht* GetStateSubobject(std.hq* c)
@@ -275,10 +275,10 @@ internal partial class Module1
 
     internal static unsafe void LoadTasksIntoViews(CUiManager* c, string strBackFileName, ListView listViewTodo, ListView listViewDone)
     {
-        dkl((CTaskManager*)c, strBackFileName);
+        LoadTaskFile((CTaskManager*)c, strBackFileName);
         listViewTodo.Items.Clear();
         listViewDone.Items.Clear();
-        esa(c, listViewTodo, listViewDone);
+        FillTaskViews(c, listViewTodo, listViewDone);
     }
 
     internal static unsafe void MoveSelectedItem(CUiManager* c, ListView listView, [MarshalAs(UnmanagedType.U1)] bool bTodo, [MarshalAs(UnmanagedType.U1)] bool bUp)
@@ -335,12 +335,12 @@ internal partial class Module1
             }
         }
         // Runs even when nothing moved.
-        dkn((CTaskManager*)c);
+        SaveTaskFile((CTaskManager*)c);
     }
 
     internal static unsafe void SaveTasks(CUiManager* c, string strFileName)
     {
-        dkn((CTaskManager*)c, strFileName);
+        SaveTaskFile((CTaskManager*)c, strFileName);
     }
 
     internal static unsafe void DisposeCollateFacet()

@@ -78,7 +78,7 @@ internal partial class Module1
     }
 
     // A task's destructor: releases its title, topic and comment.
-    internal static unsafe void cqm(CTaskElement* c)
+    internal static unsafe void DestroyTaskElement(CTaskElement* c)
     {
         StringBuffer.ReleaseBuffer((StringBuffer*)c);
         StringBuffer.ReleaseBuffer((StringBuffer*)((byte*)c + 28));
@@ -86,7 +86,7 @@ internal partial class Module1
     }
 
     // The task at nTaskPos, or null outside the list.
-    internal static unsafe CTaskElement* dyl(CTaskVector* c, int nTaskPos)
+    internal static unsafe CTaskElement* GetTask(CTaskVector* c, int nTaskPos)
     {
         if (nTaskPos < 0 || nTaskPos >= GetTaskCount(c))
         {
@@ -97,7 +97,7 @@ internal partial class Module1
 
     // Moves a task of the list to newPos, shifting the tasks between; false outside the list.
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dyi(CTaskVector* c, int newPos, CTaskElement* telement)
+    internal static unsafe bool MoveTaskTo(CTaskVector* c, int newPos, CTaskElement* telement)
     {
         if (newPos < 0 || newPos >= GetTaskCount(c))
         {
@@ -130,14 +130,14 @@ internal partial class Module1
 
     private static unsafe CTaskElement* RemoveTask(CTaskVector* c, int nTaskPos)
     {
-        CTaskElement* telement = dyl(c, nTaskPos);
-        dyi(c, GetTaskCount(c) - 1, telement);
+        CTaskElement* telement = GetTask(c, nTaskPos);
+        MoveTaskTo(c, GetTaskCount(c) - 1, telement);
         *(int*)((byte*)c + 4) -= 1;
         return telement;
     }
 
     // Loads a task file into both lists, replacing what they held; a missing file leaves them empty.
-    internal static unsafe void dkl(CTaskManager* c, string strFileName)
+    internal static unsafe void LoadTaskFile(CTaskManager* c, string strFileName)
     {
         for (int list = 0; list <= 8; list += 8)
         {
@@ -175,7 +175,7 @@ internal partial class Module1
     }
 
     // Saves both lists, to-do first: each a count, then each task's fields in their order in memory.
-    internal static unsafe void dkn(CTaskManager* c, string strFileName)
+    internal static unsafe void SaveTaskFile(CTaskManager* c, string strFileName)
     {
         using (BinaryWriter writer = new BinaryWriter(File.Create(strFileName)))
         {
@@ -185,7 +185,7 @@ internal partial class Module1
                 writer.Write(GetTaskCount(vector));
                 for (int nPos = 0; nPos < GetTaskCount(vector); nPos += 1)
                 {
-                    byte* telement = (byte*)dyl(vector, nPos);
+                    byte* telement = (byte*)GetTask(vector, nPos);
                     for (int offset = 0; offset < 84; offset += 28)
                     {
                         writer.Write(GetText((StringBuffer*)(telement + offset)));
@@ -201,9 +201,9 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void dkn(CTaskManager* c)
+    internal static unsafe void SaveTaskFile(CTaskManager* c)
     {
-        dkn(c, GetText((StringBuffer*)((byte*)c + 16)));
+        SaveTaskFile(c, GetText((StringBuffer*)((byte*)c + 16)));
     }
 
     private static unsafe DateTime GetTaskTime(CTaskElement* c)
@@ -223,11 +223,11 @@ internal partial class Module1
     }
 
     // Fills the to-do and the done ListView from the lists.
-    internal static unsafe void esa(CUiManager* c, ListView listViewTodo, ListView listViewDone)
+    internal static unsafe void FillTaskViews(CUiManager* c, ListView listViewTodo, ListView listViewDone)
     {
         for (int nPos = 0; nPos < GetTaskCount(*(CTaskVector**)c); nPos += 1)
         {
-            listViewTodo.Items.Add(NewTaskItem(dyl(*(CTaskVector**)c, nPos)));
+            listViewTodo.Items.Add(NewTaskItem(GetTask(*(CTaskVector**)c, nPos)));
         }
         for (int nPos = 0; GetTaskElement((CTaskManager*)c, nPos) != null; nPos += 1)
         {
@@ -238,7 +238,7 @@ internal partial class Module1
     // The task selected in listView, from the to-do list when bTodo, else from the done list.
     private static unsafe CTaskElement* GetSelectedTask(CUiManager* c, ListView listView, bool bTodo)
     {
-        return dyl(*(CTaskVector**)((byte*)c + (bTodo ? 0 : 8)), listView.SelectedIndices[0]);
+        return GetTask(*(CTaskVector**)((byte*)c + (bTodo ? 0 : 8)), listView.SelectedIndices[0]);
     }
 
     private static unsafe void ReadTaskForm(CTaskElement* c, TaskForm form)
@@ -267,14 +267,14 @@ internal partial class Module1
         form.SetTaskTime(*(int*)(telement + 92), *(int*)(telement + 96), *(int*)(telement + 100), *(int*)(telement + 104), *(int*)(telement + 108));
     }
 
-    // Each change below alters the lists and the ListView together, then saves with dkn.
+    // Each change below alters the lists and the ListView together, then saves with SaveTaskFile.
     internal static unsafe void AddTask(CUiManager* c, TaskForm form, ListView listViewTodo)
     {
         CTaskElement* telement = NewTaskElement();
         ReadTaskForm(telement, form);
         AppendTask(*(CTaskVector**)c, telement);
         listViewTodo.Items.Add(NewTaskItem(telement));
-        dkn((CTaskManager*)c);
+        SaveTaskFile((CTaskManager*)c);
     }
 
     internal static unsafe void ChangeTask(CUiManager* c, TaskForm form, ListView listView, [MarshalAs(UnmanagedType.U1)] bool bTodo)
@@ -284,7 +284,7 @@ internal partial class Module1
         ReadTaskForm(telement, form);
         listView.Items[nPos] = NewTaskItem(telement);
         listView.Items[nPos].Selected = true;
-        dkn((CTaskManager*)c);
+        SaveTaskFile((CTaskManager*)c);
     }
 
     internal static unsafe void DeleteTask(CUiManager* c, ListView listView, [MarshalAs(UnmanagedType.U1)] bool bTodo)
@@ -292,7 +292,7 @@ internal partial class Module1
         int nPos = listView.SelectedIndices[0];
         DeleteTaskElement(RemoveTask(*(CTaskVector**)((byte*)c + (bTodo ? 0 : 8)), nPos), 1u);
         listView.Items.RemoveAt(nPos);
-        dkn((CTaskManager*)c);
+        SaveTaskFile((CTaskManager*)c);
     }
 
     // Moves the selected to-do task to the end of the done list.
@@ -303,7 +303,7 @@ internal partial class Module1
         AppendTask(*(CTaskVector**)((byte*)c + 8), telement);
         listViewTodo.Items.RemoveAt(nPos);
         listViewDone.Items.Add(NewTaskItem(telement));
-        dkn((CTaskManager*)c);
+        SaveTaskFile((CTaskManager*)c);
     }
 
     // The title of the first to-do task whose reminder is on and due by now, or null. It rings once:
@@ -312,12 +312,12 @@ internal partial class Module1
     {
         for (int nPos = 0; nPos < GetTaskCount(*(CTaskVector**)c); nPos += 1)
         {
-            CTaskElement* telement = dyl(*(CTaskVector**)c, nPos);
+            CTaskElement* telement = GetTask(*(CTaskVector**)c, nPos);
             if (*(bool*)((byte*)telement + 88) && GetTaskTime(telement) <= now)
             {
                 *(bool*)((byte*)telement + 88) = false;
                 listViewTodo.Items[nPos].SubItems[3].Text = "";
-                dkn((CTaskManager*)c);
+                SaveTaskFile((CTaskManager*)c);
                 return GetText((StringBuffer*)telement);
             }
         }
