@@ -27,7 +27,7 @@ internal partial class Module1
     }
 
     // operator new[]
-    internal static unsafe void* cag(uint size)
+    internal static unsafe void* NewArray(uint size)
     {
         return @new(size);
     }
@@ -74,7 +74,7 @@ internal partial class Module1
 
     // std::string::assign(const char*, size): copies count bytes and a terminator, moving the text
     // to a heap block of its own size when it outgrows the capacity at +0x18; the size is at +20.
-    internal static unsafe void bnu(std.StringBuffer* c, sbyte* ptr, uint count)
+    internal static unsafe void AssignString(std.StringBuffer* c, sbyte* ptr, uint count)
     {
         sbyte* text = c_str(c);
         if (count > *(uint*)((byte*)c + 0x18))
@@ -94,18 +94,18 @@ internal partial class Module1
     }
 
     // std::string::assign(const string&, pos, count): count is cut to the text after pos.
-    internal static unsafe void bnu(std.StringBuffer* c, std.StringBuffer* e, uint pos, uint count)
+    internal static unsafe void AssignString(std.StringBuffer* c, std.StringBuffer* e, uint pos, uint count)
     {
         uint size = *(uint*)((byte*)e + 20);
         if (pos > size)
         {
             throw new ArgumentOutOfRangeException("pos");
         }
-        bnu(c, c_str(e) + pos, Math.Min(count, size - pos));
+        AssignString(c, c_str(e) + pos, Math.Min(count, size - pos));
     }
 
     // ios_base::clear: the state at +8 is set, and a state bit that the mask at +12 names throws.
-    internal static unsafe void cpt(std.ios_base* c, int state, bool reraise)
+    internal static unsafe void SetStreamState(std.ios_base* c, int state, bool reraise)
     {
         *(int*)((byte*)c + 8) = state & 0x17;
         if ((state & *(int*)((byte*)c + 12)) != 0)
@@ -131,13 +131,13 @@ internal partial class Module1
     }
 
     // facet::_Incref
-    internal static unsafe void bgz(std.locale.facet* c)
+    internal static unsafe void AddFacetRef(std.locale.facet* c)
     {
         *(int*)c += 1;
     }
 
     // basic_ios::widen: the classic locale widens a char to itself.
-    internal static unsafe sbyte dls(std.cs* c, int ch)
+    internal static unsafe sbyte Widen(std.ios* c, int ch)
     {
         return (sbyte)ch;
     }
@@ -167,19 +167,19 @@ namespace std
         }
     }
 
-    internal struct ht
+    internal struct stringbuf
     {
     }
 
-    internal struct hq
+    internal struct stringstream
     {
     }
 
-    internal struct cs
+    internal struct ios
     {
     }
 
-    internal struct ct
+    internal struct streambuf
     {
     }
 }

@@ -14,13 +14,13 @@ internal partial class Module1
         *(int*)((byte*)c + 24) = 0;
         *(int*)((byte*)c + 28) = 0;
         *(int*)((byte*)c + 32) = 0;
-        cpt(c, 0, false);
+        SetStreamState(c, 0, false);
         std.locale* local = (std.locale*)@new(4u);
         std.locale* locale3;
         if (local != null)
         {
             *(std.locale._Locimp**)local = InitLocale();
-            bgz((std.locale.facet*)GetGlobalLocale());
+            AddFacetRef((std.locale.facet*)GetGlobalLocale());
             locale3 = local;
         }
         else
@@ -77,10 +77,10 @@ internal partial class Module1
         }
         uint wsize = (uint)(int)(ptr2 - pointer);
         // The copy is handed over by explicit length, so the terminator is not counted.
-        bnu((std.StringBuffer*)((byte*)c + 16), pointer, wsize);
+        AssignString((std.StringBuffer*)((byte*)c + 16), pointer, wsize);
         System.IntPtr hglobal = new System.IntPtr((void*) pointer);
-        // The unmanaged ANSI buffer is released only after bnu has used it, so it must stay alive
-        // until that call returns.
+        // The unmanaged ANSI buffer is released only after AssignString has used it, so it must stay
+        // alive until that call returns.
         Marshal.FreeHGlobal(hglobal);
     }
 
@@ -113,22 +113,22 @@ internal partial class Module1
         return MoveTaskTo(*(CTaskVector**)c, newPos, telement);
     }
 
-    internal static unsafe std.ht* GetStateSubobject(std.hq* c)
+    internal static unsafe std.stringbuf* GetStateSubobject(std.stringstream* c)
     {
-        return (std.ht*)((byte*)c + 12);
+        return (std.stringbuf*)((byte*)c + 12);
     }
 
-    internal static unsafe void InitStringStream(std.cs* c, std.ct* _Strbuf, [MarshalAs(UnmanagedType.U1)] bool _Isstd)
+    internal static unsafe void InitStringStream(std.ios* c, std.streambuf* _Strbuf, [MarshalAs(UnmanagedType.U1)] bool _Isstd)
     {
         InitIosBase((std.ios_base*)c);
-        *(std.ct**)((byte*)c + 40) = _Strbuf;
+        *(std.streambuf**)((byte*)c + 40) = _Strbuf;
         *(int*)((byte*)c + 44) = 0;
-        *(sbyte*)((byte*)c + 48) = dls(c, 32);
+        *(sbyte*)((byte*)c + 48) = Widen(c, 32);
         // With no buffer attached, the stream state is set to bad at once.
-        if (*(std.ct**)((byte*)c + 40) == null)
+        if (*(std.streambuf**)((byte*)c + 40) == null)
         {
             int mode = *(int*)((byte*)c + 8) | 4 | 4;
-            cpt((std.ios_base*)c, mode, false);
+            SetStreamState((std.ios_base*)c, mode, false);
         }
         if (_Isstd)
         {
@@ -140,7 +140,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int ComputeOpenMode(std.ht* c, int _Mode)
+    internal static unsafe int ComputeOpenMode(std.stringbuf* c, int _Mode)
     {
         int num = 0;
         // Each input mode bit becomes its own output flag: a clear bit 1 gives 4, a clear bit 2
@@ -201,7 +201,7 @@ internal partial class Module1
     {
         *(int*)c = 20;
         *(int*)((byte*)c + 4) = 0;
-        *(void**)((byte*)c + 8) = cag(160u);
+        *(void**)((byte*)c + 8) = NewArray(160u);
         return c;
     }
 
@@ -231,7 +231,7 @@ internal partial class Module1
             // Byte sizes of 2^29 slots or more would overflow, so the request is clamped to
             // uint.MaxValue.
             uint num2 = (num <= 0x1fffffff) ? (num << 3) : uint.MaxValue;
-            CTaskElement** pointer = (CTaskElement**)cag(num2);
+            CTaskElement** pointer = (CTaskElement**)NewArray(num2);
             // The destination size is the doubled capacity times 8, i.e. capacity shifted left by
             // 4; only count times 8 bytes are copied.
             switch (memmove_s((void*)pointer, (uint)(*(int*)c << 4), *(void**)((byte*)c + 8), (uint)(*(int*)((byte*)c + 4) << 3)))
@@ -364,7 +364,7 @@ namespace std
             *(int*)((byte*)c + 0x18) = 15;
             *(int*)((byte*)c + 20) = 0;
             *(sbyte*)((byte*)c + 4) = 0;
-            Module1.bnu(c, e, 0u, uint.MaxValue);
+            Module1.AssignString(c, e, 0u, uint.MaxValue);
         }
 
         public static unsafe void ReleaseBuffer(StringBuffer* c)

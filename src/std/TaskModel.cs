@@ -46,7 +46,7 @@ internal partial class Module1
         byte[] bytes = Encoding.UTF8.GetBytes(strText);
         fixed (byte* pointer = bytes)
         {
-            bnu(c, (sbyte*)pointer, (uint)bytes.Length);
+            AssignString(c, (sbyte*)pointer, (uint)bytes.Length);
         }
     }
 
