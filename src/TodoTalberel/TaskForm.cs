@@ -161,13 +161,12 @@ namespace TodoTalberel
 			dateTimePicker_TaskForm.Size = new System.Drawing.Size(130, 20);
 			dateTimePicker_TaskForm.TabIndex = 6;
 			comboBox_level_TaskForm.FormattingEnabled = true;
-			object[] items = new object[3]
+			comboBox_level_TaskForm.Items.AddRange(new object[3]
 			{
 				"High",
 				"Medium",
 				"Low"
-			};
-			comboBox_level_TaskForm.Items.AddRange(items);
+			});
 			comboBox_level_TaskForm.Location = new System.Drawing.Point(130, 20);
 			comboBox_level_TaskForm.Name = "comboBox_level_TaskForm";
 			comboBox_level_TaskForm.Size = new System.Drawing.Size(130, 21);

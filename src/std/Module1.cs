@@ -15,19 +15,13 @@ internal partial class Module1
         *(int*)((byte*)c + 28) = 0;
         *(int*)((byte*)c + 32) = 0;
         SetStreamState(c, 0, false);
-        std.locale* local = (std.locale*)@new(4u);
-        std.locale* locale3;
-        if (local != null)
+        std.locale* locale = (std.locale*)@new(4u);
+        if (locale != null)
         {
-            *(std.locale._Locimp**)local = InitLocale();
+            *(std.locale._Locimp**)locale = InitLocale();
             AddFacetRef((std.locale.facet*)GetGlobalLocale());
-            locale3 = local;
         }
-        else
-        {
-            locale3 = null;
-        }
-        *(std.locale**)((byte*)c + 36) = locale3;
+        *(std.locale**)((byte*)c + 36) = locale;
     }
 
     internal static unsafe void* DeleteTaskElement(CTaskElement* c, uint e)
@@ -37,27 +31,27 @@ internal partial class Module1
         // DestroyTaskElement runs and the block stays allocated.
         if ((e & 1) != 0)
         {
-            @delete((void*)c);
+            @delete(c);
         }
-        return (void*)c;
+        return c;
     }
 
     internal static unsafe void* ReleaseTaskVector(CTaskVector* c, uint e)
     {
         // The pointer array at offset 8 is freed only when it is nonzero, then cleared so a second
         // release does nothing.
-        void* num = *(void**)((byte*)c + 8);
-        if (num != null)
+        void* array = *(void**)((byte*)c + 8);
+        if (array != null)
         {
-            @delete(num);
+            @delete(array);
         }
         *(void**)((byte*)c + 8) = null;
         // Bit 0 of e frees the vector object itself, as for task elements.
         if ((e & 1) != 0)
         {
-            @delete((void*)c);
+            @delete(c);
         }
-        return (void*)c;
+        return c;
     }
 
     internal static unsafe void SetFileName(CTaskManager* c, string strNewFileName)
@@ -75,13 +69,12 @@ internal partial class Module1
             }
             while (*ptr2 != 0);
         }
-        uint wsize = (uint)(int)(ptr2 - pointer);
+        uint wsize = (uint)(ptr2 - pointer);
         // The copy is handed over by explicit length, so the terminator is not counted.
         AssignString((std.StringBuffer*)((byte*)c + 16), pointer, wsize);
-        System.IntPtr hglobal = new System.IntPtr((void*) pointer);
         // The unmanaged ANSI buffer is released only after AssignString has used it, so it must stay
         // alive until that call returns.
-        Marshal.FreeHGlobal(hglobal);
+        Marshal.FreeHGlobal(hGlobalAnsi);
     }
 
     internal static unsafe CTaskElement* GetTaskElement(CTaskManager* c, int nTaskPos)
@@ -127,7 +120,7 @@ internal partial class Module1
         // With no buffer attached, the stream state is set to bad at once.
         if (*(std.streambuf**)((byte*)c + 40) == null)
         {
-            int mode = *(int*)((byte*)c + 8) | 4 | 4;
+            int mode = *(int*)((byte*)c + 8) | 4;
             SetStreamState((std.ios_base*)c, mode, false);
         }
         if (_Isstd)
@@ -207,10 +200,10 @@ internal partial class Module1
 
     internal static unsafe void FreeTaskVector(CTaskVector* c)
     {
-        void* num = *(void**)((byte*)c + 8);
-        if (num != null)
+        void* array = *(void**)((byte*)c + 8);
+        if (array != null)
         {
-            @delete(num);
+            @delete(array);
         }
         *(void**)((byte*)c + 8) = null;
     }
@@ -227,14 +220,14 @@ internal partial class Module1
         // 320 bytes.
         if (*(int*)((byte*)c + 4) == maxTasks)
         {
-            uint num = (uint)(maxTasks << 1);
+            uint nNewCapacity = (uint)(maxTasks << 1);
             // Byte sizes of 2^29 slots or more would overflow, so the request is clamped to
             // uint.MaxValue.
-            uint num2 = (num <= 0x1fffffff) ? (num << 3) : uint.MaxValue;
-            CTaskElement** pointer = (CTaskElement**)NewArray(num2);
+            uint nSize = (nNewCapacity <= 0x1fffffff) ? (nNewCapacity << 3) : uint.MaxValue;
+            CTaskElement** pointer = (CTaskElement**)NewArray(nSize);
             // The destination size is the doubled capacity times 8, i.e. capacity shifted left by
             // 4; only count times 8 bytes are copied.
-            switch (memmove_s((void*)pointer, (uint)(*(int*)c << 4), *(void**)((byte*)c + 8), (uint)(*(int*)((byte*)c + 4) << 3)))
+            switch (memmove_s(pointer, (uint)(*(int*)c << 4), *(void**)((byte*)c + 8), (uint)(*(int*)((byte*)c + 4) << 3)))
             {
                 // memmove_s error codes end the process instead of leaving the vector half grown.
                 case 0x22:
@@ -283,55 +276,47 @@ internal partial class Module1
 
     internal static unsafe void MoveSelectedItem(CUiManager* c, ListView listView, [MarshalAs(UnmanagedType.U1)] bool bTodo, [MarshalAs(UnmanagedType.U1)] bool bUp)
     {
-        int num5;
-        ListViewItem item;
-        ListViewItem item2;
-        bool flag;
         int count = listView.Items.Count;
-        int num3 = count - 1;
+        int nSelPos = count - 1;
         // Searches backward, so with several items selected the lowest one in the list is the one
         // moved.
-        while (num3 >= 0 && !listView.SelectedIndices.Contains(num3))
+        while (nSelPos >= 0 && !listView.SelectedIndices.Contains(nSelPos))
         {
-            num3 -= 1;
+            nSelPos -= 1;
         }
-        if (num3 < 0)
+        if (nSelPos < 0)
         {
             return;
         }
         if (bUp)
         {
-            if (num3 != 0)
+            if (nSelPos != 0)
             {
-                ListViewItem item3;
-                ListViewItem item4;
-                flag = !bTodo;
-                int nPos = num3 - 1;
+                int nPos = nSelPos - 1;
                 // The ListView is changed only after the task list agrees to the move, which keeps
                 // the two in the same order.
-                if (MoveTask((CTaskManager*)c, num3, nPos, flag))
+                if (MoveTask((CTaskManager*)c, nSelPos, nPos, !bTodo))
                 {
                     // Both items are cloned before either slot is overwritten, since a
                     // ListViewItem cannot sit in two places in a list.
-                    item4 = (ListViewItem) listView.Items[num3].Clone();
-                    item3 = (ListViewItem) listView.Items[nPos].Clone();
-                    listView.Items[num3] = item3;
-                    listView.Items[nPos] = item4;
+                    ListViewItem selectedItem = (ListViewItem) listView.Items[nSelPos].Clone();
+                    ListViewItem otherItem = (ListViewItem) listView.Items[nPos].Clone();
+                    listView.Items[nSelPos] = otherItem;
+                    listView.Items[nPos] = selectedItem;
                     listView.Items[nPos].Selected = true;
                 }
             }
         }
-        else if (num3 != (count - 1))
+        else if (nSelPos != (count - 1))
         {
-            flag = !bTodo;
-            num5 = num3 + 1;
-            if (MoveTask((CTaskManager*)c, num3, num5, flag))
+            int nPos = nSelPos + 1;
+            if (MoveTask((CTaskManager*)c, nSelPos, nPos, !bTodo))
             {
-                item2 = (ListViewItem) listView.Items[num3].Clone();
-                item = (ListViewItem) listView.Items[num5].Clone();
-                listView.Items[num3] = item;
-                listView.Items[num5] = item2;
-                listView.Items[num5].Selected = true;
+                ListViewItem selectedItem = (ListViewItem) listView.Items[nSelPos].Clone();
+                ListViewItem otherItem = (ListViewItem) listView.Items[nPos].Clone();
+                listView.Items[nSelPos] = otherItem;
+                listView.Items[nPos] = selectedItem;
+                listView.Items[nPos].Selected = true;
             }
         }
         // Runs even when nothing moved.
